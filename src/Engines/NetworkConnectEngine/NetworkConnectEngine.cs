@@ -324,11 +324,10 @@ namespace IXVEVO.ConnectManager.CSI
                             null,
                             m_callbackStatus,
                             (IntPtr)0,
-                            1,
-                            (int)(DeviceDiscoveryMethod.MulticastIP | DeviceDiscoveryMethod.WSDiscovery | DeviceDiscoveryMethod.MFG | DeviceDiscoveryMethod.HostName),
-                            (int)DeviceInterfaceType.Wired,
-                            (int)DeviceIpType.IPv4,
-                            (int)DiscoveryFlags.InProcess
+                            (uint)SdiSdkConstants.NumberDiscoveryAttempts,
+                            (uint)SdiSdkConstants.DiscoveryTypeAll,
+                            (int)SdiSdkConstants.DefaultSLPHops,
+                            (int)SdiSdkConstants.DefaultWSD6Hops
                         );
                         break;
                     default:
@@ -824,7 +823,7 @@ namespace IXVEVO.ConnectManager.CSI
 
                     m_logger.LogError("Error on second call to GetIPv4DomainName(): " + ex.Message, LogCat.Eng);
                 }
-                if (result.Equals(IXVEVO.CommonTypes.CSI.SdiSdkReturnCode.Success))
+                if (result.Equals(SdiSdkReturnCode.Success))
                 {
                     discoveredDevice.DomainName = sb.ToString();
                     m_logger.LogInfo("  DomainName retrieved = " + discoveredDevice.DomainName, LogCat.Eng);
