@@ -2,24 +2,77 @@
  * Stand-in for the native SDI SDK (sdisdk.dll) and for the printers on the network.
  * The real SDK and the printers cannot be had here: this small library exports the SDI_*
  * entries that SdiSdkMarshaller declares and does the SDK's work on a stand-in network.
- * Settings: SDISDK_FIREWALL=1 says a firewall application is present on this computer.
+ * The network is the printers listed in the file that SDISDK_DEVICES names, one a line, as
+ * key=value pairs separated by '|'; SDISDK_FIREWALL=1 says a firewall application is present.
  */
 #include <arpa/inet.h>
 #include <ctype.h>
+#include <pthread.h>
 #include <stdbool.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <sys/socket.h>
+#include <time.h>
 #include <unistd.h>
 
 enum
 {
-    Success = 0, Failure = 1, SyntaxError = 2, GeneralError = 3, IPNotSupported = 24
+    Success = 0, Failure = 1, SyntaxError = 2, GeneralError = 3, NetworkError = 4, InvalidIndex = 5,
+    InvalidFilePath = 6, NotEnoughCharSpace = 17, NoDiscoveryInProgress = 19, IPNotSupported = 24,
+    InvalidIP = 31, NoV6Addresses = 33
 };
+
+#define MAX_DEVICES 64
+#define VALUE_SIZE 256
+
+static const char *const keys[] =
+{
+    "model", "manufacturer", "mac", "hostname", "ipv4", "subnet", "gateway", "ipv6", "ipv4domain",
+    "ipv6domain", "guid", "deviceid", "jdmodel", "pmlmodel", "ports", "port", "source", "discovery",
+    "scope", "community", "password"
+};
+
+enum Key
+{
+    MODEL, MANUFACTURER, MAC, HOSTNAME, IPV4, SUBNET, GATEWAY, IPV6, IPV4DOMAIN, IPV6DOMAIN, GUID,
+    DEVICEID, JDMODEL, PMLMODEL, PORTS, PORT, SOURCE, DISCOVERY, SCOPE, COMMUNITY, PASSWORD, KEYS
+};
+
+typedef struct
+{
+    char v[KEYS][VALUE_SIZE];
+} Device;
+
+typedef struct
+{
+    Device d[MAX_DEVICES];
+    int n;
+} DeviceList;
+
+typedef bool (*Callback)(unsigned progress, void *privateData, bool done);
+
+enum Match
+{
+    BY_IP, BY_HOSTNAME, BY_MAC, BY_GUID, BY_TYPE
+};
+
+typedef struct
+{
+    enum Match match;
+    char what[VALUE_SIZE], filter[VALUE_SIZE];
+    unsigned type;
+    Callback callback;
+    void *privateData;
+} Search;
 
 static int log_level;
 static bool started, open_fw;
+static DeviceList network, found;
+static Search search;
+static bool running, stopping;
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
 
 static int logged(const char *entry, int result)
 {
@@ -126,6 +179,203 @@ static int socket_opens(int family)
     return Success;
 }
 
+static bool firewall(void)
+{
+    return strcmp(text(getenv("SDISDK_FIREWALL")), "1") == 0;
+}
+
+/* Reads a devices file into list; false when it cannot be read. */
+static bool load(const char *path, DeviceList *list)
+{
+    char line[4096];
+    FILE *f = fopen(text(path), "r");
+    if (!f)
+        return false;
+    list->n = 0;
+    while (fgets(line, sizeof line, f) && list->n < MAX_DEVICES)
+    {
+        line[strcspn(line, "\r\n")] = 0;
+        if (line[strspn(line, " \t")] == 0 || line[0] == '#')
+            continue;
+        Device *d = &list->d[list->n++];
+        memset(d, 0, sizeof *d);
+        for (char *pair = strtok(line, "|"); pair; pair = strtok(NULL, "|"))
+        {
+            char *value = strchr(pair, '=');
+            if (!value)
+                continue;
+            *value++ = 0;
+            for (int k = 0; k < KEYS; k++)
+                if (strcmp(pair, keys[k]) == 0)
+                    snprintf(d->v[k], VALUE_SIZE, "%s", value);
+        }
+    }
+    fclose(f);
+    return true;
+}
+
+static void save(FILE *f, const Device *d)
+{
+    const char *separator = "";
+    for (int k = 0; k < KEYS; k++)
+    {
+        if (d->v[k][0])
+        {
+            fprintf(f, "%s%s=%s", separator, keys[k], d->v[k]);
+            separator = "|";
+        }
+    }
+    fputc('\n', f);
+}
+
+static bool same_mac(const char *a, const char *b)
+{
+    char x[13], y[13];
+    return mac_digits(a, x) && mac_digits(b, y) && strcmp(x, y) == 0;
+}
+
+static bool in_list(const char *list, const char *address)
+{
+    char copy[VALUE_SIZE], *rest;
+    snprintf(copy, sizeof copy, "%s", list);
+    for (char *a = strtok_r(copy, ";", &rest); a; a = strtok_r(NULL, ";", &rest))
+        if (strcasecmp(a, address) == 0)
+            return true;
+    return false;
+}
+
+static bool is_multicast(const char *s)
+{
+    int first = atoi(s);
+    return is_ipv4(s) && first >= 224 && first <= 239;
+}
+
+/* True when the printer answers a search of this kind. */
+static bool answers(const Device *d, enum Match match, const char *what, unsigned type)
+{
+    char name[2 * VALUE_SIZE];
+    switch (match)
+    {
+    case BY_IP:
+        return is_multicast(what) || strcmp(d->v[IPV4], what) == 0 || in_list(d->v[IPV6], what);
+    case BY_HOSTNAME:
+        snprintf(name, sizeof name, "%s.%s", d->v[HOSTNAME], d->v[IPV4DOMAIN]);
+        return d->v[HOSTNAME][0] && (strcasecmp(d->v[HOSTNAME], what) == 0 || strcasecmp(name, what) == 0);
+    case BY_MAC:
+        return same_mac(d->v[MAC], what);
+    case BY_GUID:
+        return d->v[GUID][0] && strcasecmp(d->v[GUID], what) == 0;
+    default:
+        return (atoi(d->v[DISCOVERY]) & type) != 0;
+    }
+}
+
+/* Adds the printer to the discovered list unless it is listed; returns its index. */
+static int add_found(const Device *d)
+{
+    for (int i = 0; i < found.n; i++)
+        if (same_mac(found.d[i].v[MAC], d->v[MAC]))
+            return i;
+    if (found.n == MAX_DEVICES)
+        return -1;
+    found.d[found.n] = *d;
+    return found.n++;
+}
+
+static void *run_search(void *unused)
+{
+    bool stopped = false;
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < network.n; i++)
+        if (answers(&network.d[i], search.match, search.what, search.type) && strstr(network.d[i].v[MODEL], search.filter))
+            add_found(&network.d[i]);
+    pthread_mutex_unlock(&lock);
+    for (unsigned step = 1; step <= 10 && !stopped; step++)
+    {
+        usleep(50000);
+        pthread_mutex_lock(&lock);
+        stopped = stopping;
+        pthread_mutex_unlock(&lock);
+        if (!stopped && search.callback)
+            search.callback(step * 10, search.privateData, step == 10);
+    }
+    pthread_mutex_lock(&lock);
+    running = false;
+    pthread_cond_broadcast(&changed);
+    pthread_mutex_unlock(&lock);
+    return unused;
+}
+
+static int start_search(enum Match match, const char *what, unsigned type, const char *filter, Callback callback, void *privateData)
+{
+    pthread_t thread;
+    int result = Success;
+    pthread_mutex_lock(&lock);
+    if (!started || running)
+        result = GeneralError;
+    else if (firewall() && !open_fw)
+        result = NetworkError;
+    else
+    {
+        search.match = match;
+        snprintf(search.what, VALUE_SIZE, "%s", text(what));
+        snprintf(search.filter, VALUE_SIZE, "%s", text(filter));
+        search.type = type;
+        search.callback = callback;
+        search.privateData = privateData;
+        running = true;
+        stopping = false;
+        pthread_create(&thread, NULL, run_search, NULL);
+        pthread_detach(thread);
+    }
+    pthread_mutex_unlock(&lock);
+    return result;
+}
+
+static int stop_search(void)
+{
+    pthread_mutex_lock(&lock);
+    bool was_running = running;
+    stopping = true;
+    while (running)
+        pthread_cond_wait(&changed, &lock);
+    pthread_mutex_unlock(&lock);
+    return was_running ? Success : NoDiscoveryInProgress;
+}
+
+static Device *device(int index)
+{
+    return index >= 0 && index < found.n ? &found.d[index] : NULL;
+}
+
+static int copy_out(const char *value, char *buffer, unsigned size, unsigned *copied)
+{
+    *copied = (unsigned)strlen(value) + 1;
+    if (!buffer || size < *copied)
+        return NotEnoughCharSpace;
+    memcpy(buffer, value, *copied);
+    return Success;
+}
+
+static int get_text(int index, enum Key key, char *buffer, unsigned size, unsigned *copied)
+{
+    Device *d = device(index);
+    *copied = 0;
+    return d ? copy_out(d->v[key], buffer, size, copied) : InvalidIndex;
+}
+
+static int get_number(int index, enum Key key, int *value)
+{
+    Device *d = device(index);
+    *value = d ? atoi(d->v[key]) : 0;
+    return d ? Success : InvalidIndex;
+}
+
+static void first_ipv6(const Device *d, char out[VALUE_SIZE])
+{
+    snprintf(out, VALUE_SIZE, "%.*s", (int)strcspn(d->v[IPV6], ";"), d->v[IPV6]);
+}
+
 int SDI_setLoggingLevel(int level)
 {
     if (level < 0 || level > 3)
@@ -136,6 +386,8 @@ int SDI_setLoggingLevel(int level)
 
 int SDI_startup(bool openFwApplicationException)
 {
+    if (!load(getenv("SDISDK_DEVICES"), &network))
+        network.n = 0;
     started = true;
     open_fw = openFwApplicationException;
     RETURN(Success);
@@ -145,13 +397,15 @@ int SDI_shutdown(bool closeFwApplicationException)
 {
     if (!started)
         RETURN(GeneralError);
+    stop_search();
+    found.n = 0;
     started = false;
     RETURN(Success);
 }
 
 int SDI_isIPAvailable(void) { RETURN(socket_opens(AF_INET)); }
 int SDI_isIPv6Available(void) { RETURN(socket_opens(AF_INET6)); }
-int SDI_FirewallIsEnabled(void) { RETURN(strcmp(text(getenv("SDISDK_FIREWALL")), "1") == 0 ? Success : Failure); }
+int SDI_FirewallIsEnabled(void) { RETURN(firewall() ? Success : Failure); }
 
 int SDI_isValidIPAddress(const char *s) { RETURN(check(is_ipv4(s))); }
 int SDI_isValidIPv6Address(const char *s) { RETURN(check(is_ipv6(s))); }
@@ -163,4 +417,160 @@ int SDI_isValidMACAddress(const char *s)
 {
     char digits[13];
     RETURN(check(mac_digits(s, digits)));
+}
+
+int SDI_discoverIP(const char *address, const char *modelFilter, Callback callback, void *privateData)
+{
+    if (!is_ipv4(address) && !is_ipv6(address))
+        RETURN(InvalidIP);
+    RETURN(start_search(BY_IP, address, 0, modelFilter, callback, privateData));
+}
+
+int SDI_discoverHostName(const char *hostname, const char *modelFilter, Callback callback, void *privateData)
+{
+    RETURN(start_search(BY_HOSTNAME, hostname, 0, modelFilter, callback, privateData));
+}
+
+int SDI_discoverMAC(const char *address, const char *modelFilter, Callback callback, void *privateData)
+{
+    char digits[13];
+    if (!mac_digits(address, digits))
+        RETURN(SyntaxError);
+    RETURN(start_search(BY_MAC, address, 0, modelFilter, callback, privateData));
+}
+
+int SDI_discoverGUID(const char *guid, const char *modelFilter, Callback callback, void *privateData)
+{
+    RETURN(start_search(BY_GUID, guid, 0, modelFilter, callback, privateData));
+}
+
+int SDI_startDiscoveringDevices(const char *modelFilter, Callback callback, void *privateData,
+    unsigned attempts, unsigned discoveryType, int slpHopCount, int wsdHopCount)
+{
+    if (attempts == 0 || slpHopCount < 0 || slpHopCount > 15 || wsdHopCount < 0 || wsdHopCount > 255)
+        RETURN(SyntaxError);
+    RETURN(start_search(BY_TYPE, "", discoveryType, modelFilter, callback, privateData));
+}
+
+bool SDI_isDiscoveryDone(int mseconds)
+{
+    struct timespec until;
+    clock_gettime(CLOCK_REALTIME, &until);
+    until.tv_sec += mseconds / 1000;
+    until.tv_nsec += (mseconds % 1000) * 1000000L;
+    if (until.tv_nsec >= 1000000000L)
+    {
+        until.tv_sec++;
+        until.tv_nsec -= 1000000000L;
+    }
+    pthread_mutex_lock(&lock);
+    while (running && pthread_cond_timedwait(&changed, &lock, &until) == 0)
+        ;
+    bool done = !running;
+    pthread_mutex_unlock(&lock);
+    return logged(__func__, done);
+}
+
+int SDI_stopDiscoveringDevices(void) { RETURN(stop_search()); }
+
+int SDI_clearDiscoveredDevices(void)
+{
+    pthread_mutex_lock(&lock);
+    found.n = 0;
+    pthread_mutex_unlock(&lock);
+    RETURN(Success);
+}
+
+int SDI_getNumDiscoveredDevices(int *numDevices)
+{
+    pthread_mutex_lock(&lock);
+    *numDevices = found.n;
+    pthread_mutex_unlock(&lock);
+    RETURN(Success);
+}
+
+int SDI_saveDiscoveredDevices(const char *filename, int deviceIndex)
+{
+    if (deviceIndex != -1 && !device(deviceIndex))
+        RETURN(InvalidIndex);
+    FILE *f = fopen(text(filename), "w");
+    if (!f)
+        RETURN(InvalidFilePath);
+    for (int i = 0; i < found.n; i++)
+        if (deviceIndex == -1 || i == deviceIndex)
+            save(f, &found.d[i]);
+    fclose(f);
+    RETURN(Success);
+}
+
+int SDI_restoreDiscoveredDevices(const char *filename)
+{
+    pthread_mutex_lock(&lock);
+    bool read = load(filename, &found);
+    pthread_mutex_unlock(&lock);
+    RETURN(read ? Success : InvalidFilePath);
+}
+
+int SDI_getDeviceID(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, DEVICEID, b, s, c)); }
+int SDI_getGUID(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, GUID, b, s, c)); }
+int SDI_getHostName(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, HOSTNAME, b, s, c)); }
+int SDI_getIPv4DomainName(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, IPV4DOMAIN, b, s, c)); }
+int SDI_getIPv6DomainName(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, IPV6DOMAIN, b, s, c)); }
+int SDI_getIPDefaultGateway(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, GATEWAY, b, s, c)); }
+int SDI_getIPSubnetMask(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, SUBNET, b, s, c)); }
+int SDI_getMACAddress(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, MAC, b, s, c)); }
+int SDI_getManufacturer(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, MANUFACTURER, b, s, c)); }
+int SDI_getModelName(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, MODEL, b, s, c)); }
+int SDI_getJetdirectModelNumber(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, JDMODEL, b, s, c)); }
+int SDI_getPMLDeviceModelNumber(int i, char *b, unsigned s, unsigned *c) { RETURN(get_text(i, PMLMODEL, b, s, c)); }
+
+int SDI_getIPAddressSource(int i, int *source) { RETURN(get_number(i, SOURCE, source)); }
+int SDI_getDiscoveryType(int i, unsigned *type) { RETURN(get_number(i, DISCOVERY, (int *)type)); }
+int SDI_getScopeType(int i, unsigned *type) { RETURN(get_number(i, SCOPE, (int *)type)); }
+int SDI_getJetDirectPort(int i, int *port) { RETURN(get_number(i, PORT, port)); }
+int SDI_getNumJetDirectPorts(int i, int *ports) { RETURN(get_number(i, PORTS, ports)); }
+
+int SDI_getIPAddress(int index, char *buffer, unsigned size, unsigned *copied)
+{
+    Device *d = device(index);
+    *copied = 0;
+    if (!d)
+        RETURN(InvalidIndex);
+    RETURN(copy_out(d->v[IPV4][0] ? d->v[IPV4] : "0.0.0.0", buffer, size, copied));
+}
+
+int SDI_getIPv6Addresses(int index, char *buffer, unsigned size, unsigned *numAddresses, unsigned *copied)
+{
+    Device *d = device(index);
+    *numAddresses = 0;
+    *copied = 0;
+    if (!d)
+        RETURN(InvalidIndex);
+    int result = copy_out(d->v[IPV6], buffer, size, copied);
+    if (d->v[IPV6][0])
+    {
+        *numAddresses = 1;
+        for (const char *p = d->v[IPV6]; *p; p++)
+            *numAddresses += *p == ';';
+    }
+    else if (result == Success)
+        result = NoV6Addresses;
+    RETURN(result);
+}
+
+int SDI_getPreferredAddress(int index, char *buffer, unsigned size, unsigned *copied, bool *addressIsIPv4)
+{
+    char address[VALUE_SIZE];
+    Device *d = device(index);
+    *copied = 0;
+    *addressIsIPv4 = false;
+    if (!d)
+        RETURN(InvalidIndex);
+    first_ipv6(d, address);
+    if (!address[0])
+    {
+        snprintf(address, VALUE_SIZE, "%s", d->v[IPV4]);
+        *addressIsIPv4 = true;
+    }
+    RETURN(copy_out(address, buffer, size, copied));
 }
