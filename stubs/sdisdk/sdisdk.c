@@ -19,8 +19,9 @@
 enum
 {
     Success = 0, Failure = 1, SyntaxError = 2, GeneralError = 3, NetworkError = 4, InvalidIndex = 5,
-    InvalidFilePath = 6, NotEnoughCharSpace = 17, NoDiscoveryInProgress = 19, IPNotSupported = 24,
-    InvalidIP = 31, NoV6Addresses = 33
+    InvalidFilePath = 6, InvalidJetdirectCommunityName = 10, InvalidJetdirectPassword = 11,
+    NotEnoughCharSpace = 17, NoDiscoveryInProgress = 19, NoPrintPathFound = 20, IPNotSupported = 24,
+    DuplicatePortName = 29, InvalidIP = 31, NoV6Addresses = 33
 };
 
 #define MAX_DEVICES 64
@@ -69,6 +70,8 @@ typedef struct
 static int log_level;
 static bool started, open_fw;
 static DeviceList network, found;
+static char ports[MAX_DEVICES][2][VALUE_SIZE];
+static int num_ports;
 static Search search;
 static bool running, stopping;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
@@ -573,4 +576,176 @@ int SDI_getPreferredAddress(int index, char *buffer, unsigned size, unsigned *co
         *addressIsIPv4 = true;
     }
     RETURN(copy_out(address, buffer, size, copied));
+}
+
+static void recommended(const Device *d, char out[VALUE_SIZE])
+{
+    if (d->v[IPV4][0])
+        snprintf(out, VALUE_SIZE, "%s", d->v[IPV4]);
+    else
+        first_ipv6(d, out);
+}
+
+static int validate_port_name(const char *name)
+{
+    if (!is_port_name(name))
+        return SyntaxError;
+    for (int i = 0; i < num_ports; i++)
+        if (strcasecmp(ports[i][0], name) == 0)
+            return DuplicatePortName;
+    return Success;
+}
+
+/* Makes a printer port of that name for the printer. */
+static int make_port(const Device *d, const char *name)
+{
+    int result = validate_port_name(name);
+    if (result == Success && num_ports == MAX_DEVICES)
+        result = GeneralError;
+    if (result == Success)
+    {
+        snprintf(ports[num_ports][0], VALUE_SIZE, "%s", name);
+        recommended(d, ports[num_ports++][1]);
+    }
+    return result;
+}
+
+static int check_community(const Device *d, const char *community)
+{
+    return !d->v[COMMUNITY][0] || strcmp(d->v[COMMUNITY], text(community)) == 0 ? Success : InvalidJetdirectCommunityName;
+}
+
+static int check_credentials(const Device *d, const char *community, const char *password)
+{
+    if (check_community(d, community) != Success)
+        return InvalidJetdirectCommunityName;
+    return !d->v[PASSWORD][0] || strcmp(d->v[PASSWORD], text(password)) == 0 ? Success : InvalidJetdirectPassword;
+}
+
+/* The printer on the stand-in network takes the discovered entry's new settings. */
+static void update_network(const Device *d)
+{
+    for (int i = 0; i < network.n; i++)
+        if (same_mac(network.d[i].v[MAC], d->v[MAC]))
+            network.d[i] = *d;
+}
+
+static void keep(char *value, const char *given)
+{
+    if (text(given)[0])
+        snprintf(value, VALUE_SIZE, "%s", given);
+}
+
+int SDI_isValidJetDirectCommunityName(const char *s) { RETURN(check(is_printable(s, 255, false, ""))); }
+int SDI_isValidJetDirectPassword(const char *s) { RETURN(check(is_printable(s, 16, false, ""))); }
+int SDI_validatePortName(const char *portname) { RETURN(validate_port_name(portname)); }
+
+int SDI_isSetJetDirectCommunityName(int index)
+{
+    Device *d = device(index);
+    RETURN(!d ? InvalidIndex : d->v[COMMUNITY][0] ? Success : Failure);
+}
+
+int SDI_isSetJetDirectPassword(int index)
+{
+    Device *d = device(index);
+    RETURN(!d ? InvalidIndex : d->v[PASSWORD][0] ? Success : Failure);
+}
+
+int SDI_validateJetDirectCommunityName(int index, const char *communityName)
+{
+    Device *d = device(index);
+    RETURN(d ? check_community(d, communityName) : InvalidIndex);
+}
+
+int SDI_validateJetDirectPassword(int index, const char *password, const char *jdCommunityName)
+{
+    Device *d = device(index);
+    RETURN(d ? check_credentials(d, jdCommunityName, password) : InvalidIndex);
+}
+
+int SDI_recommendPortName(int index, char *buffer, unsigned size, unsigned *copied)
+{
+    char name[VALUE_SIZE];
+    Device *d = device(index);
+    *copied = 0;
+    if (!d)
+        RETURN(InvalidIndex);
+    recommended(d, name);
+    RETURN(copy_out(name, buffer, size, copied));
+}
+
+int SDI_buildIPPrintPath(int index, const char *portName)
+{
+    Device *d = device(index);
+    RETURN(d ? make_port(d, portName) : InvalidIndex);
+}
+
+int SDI_configureTCPIP(int index, const char *ipaddress, const char *subnet, const char *gateway,
+    const char *jdCommunityName, const char *jdPassword)
+{
+    Device *d = device(index);
+    if (!d)
+        RETURN(InvalidIndex);
+    if (!is_ipv4(ipaddress))
+        RETURN(InvalidIP);
+    if (!is_mask(subnet) || (text(gateway)[0] && !is_ipv4(gateway)))
+        RETURN(SyntaxError);
+    int result = check_credentials(d, jdCommunityName, jdPassword);
+    if (result != Success)
+        RETURN(result);
+    snprintf(d->v[IPV4], VALUE_SIZE, "%s", ipaddress);
+    snprintf(d->v[SUBNET], VALUE_SIZE, "%s", subnet);
+    snprintf(d->v[GATEWAY], VALUE_SIZE, "%s", text(gateway));
+    snprintf(d->v[SOURCE], VALUE_SIZE, "4");
+    update_network(d);
+    RETURN(Success);
+}
+
+int SDI_setDeviceToAutoIP(int index)
+{
+    char digits[13];
+    unsigned x = 0, y = 0;
+    Device *d = device(index);
+    if (!d)
+        RETURN(InvalidIndex);
+    if (mac_digits(d->v[MAC], digits))
+        sscanf(digits + 8, "%2x%2x", &x, &y);
+    x = x < 1 ? 1 : x > 254 ? 254 : x;
+    snprintf(d->v[IPV4], VALUE_SIZE, "169.254.%u.%u", x, y);
+    snprintf(d->v[SUBNET], VALUE_SIZE, "255.255.0.0");
+    d->v[GATEWAY][0] = 0;
+    snprintf(d->v[SOURCE], VALUE_SIZE, "3");
+    update_network(d);
+    RETURN(Success);
+}
+
+int SDI_buildBlindIPPrintPath(const char *ipAddress, const char *guid, const char *macAddress, int portNumber,
+    const char *portName, const char *hostName, const char *ipv4DomainName, const char *ipv6DomainName,
+    const char *ipv6AddressList)
+{
+    char name[VALUE_SIZE];
+    enum Match match = text(ipAddress)[0] ? BY_IP : text(hostName)[0] ? BY_HOSTNAME : text(macAddress)[0] ? BY_MAC : BY_GUID;
+    const char *what = match == BY_IP ? ipAddress : match == BY_HOSTNAME ? hostName : match == BY_MAC ? macAddress : text(guid);
+    int index = -1;
+    if (!what[0])
+        RETURN(SyntaxError);
+    pthread_mutex_lock(&lock);
+    for (int i = 0; i < network.n && index < 0; i++)
+        if (answers(&network.d[i], match, what, 0))
+            index = add_found(&network.d[i]);
+    pthread_mutex_unlock(&lock);
+    if (index < 0)
+        RETURN(NoPrintPathFound);
+    Device *d = &found.d[index];
+    if (portNumber)
+        snprintf(d->v[PORT], VALUE_SIZE, "%d", portNumber);
+    keep(d->v[IPV4DOMAIN], ipv4DomainName);
+    keep(d->v[IPV6DOMAIN], ipv6DomainName);
+    keep(d->v[IPV6], ipv6AddressList);
+    if (text(portName)[0])
+        snprintf(name, VALUE_SIZE, "%s", portName);
+    else
+        recommended(d, name);
+    RETURN(make_port(d, name));
 }
