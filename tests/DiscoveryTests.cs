@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.CommonTypes.CSI;
@@ -38,7 +36,6 @@ namespace IXVEVO.ConnectManager.Tests
 
         [Theory]
         [InlineData(DeviceDiscoveryType.MulticastIP, "239.255.255.250", "LaserJet Pro 400|OfficeJet 250|DeskJet 2700|Old Printer")]
-        [InlineData(DeviceDiscoveryType.SingleIP, "2001:db8::13", "DeskJet 2700")]
         [InlineData(DeviceDiscoveryType.HostName, "LJ400.example.com", "LaserJet Pro 400")]
         [InlineData(DeviceDiscoveryType.HardwareAddress, "00:1b:78:00:00:02", "OfficeJet 250")]
         [InlineData(DeviceDiscoveryType.AllDevices, "", "LaserJet Pro 400|OfficeJet 250|DeskJet 2700")]

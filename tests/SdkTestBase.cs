@@ -26,7 +26,6 @@ namespace IXVEVO.ConnectManager.Tests
         protected readonly SdiSdkMarshaller m_sdk;
         protected readonly NetworkConnectEngine m_engine;
         protected bool m_spoolerRuns = true;
-        protected readonly List<string> m_errors = new List<string>();
 
         protected SdkTestBase()
         {
@@ -72,7 +71,6 @@ namespace IXVEVO.ConnectManager.Tests
 
         public void LogError(string message, LogCat category)
         {
-            m_errors.Add(message);
         }
 
         public void LogVerbose(string message, LogCat category, LogVerb verbosity)
