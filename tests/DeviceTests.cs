@@ -8,17 +8,6 @@ namespace IXVEVO.ConnectManager.Tests
 {
     public class DeviceTests : SdkTestBase
     {
-        delegate SdiSdkReturnCode TextGetter(int index, StringBuilder text, uint size, out uint sizeCopied);
-
-        string Read(TextGetter getter, int index)
-        {
-            var text = new StringBuilder(100);
-            uint sizeCopied;
-            Assert.Equal(SdiSdkReturnCode.Success, getter(index, text, 100, out sizeCopied));
-            Assert.Equal((uint)text.Length + 1, sizeCopied);
-            return text.ToString();
-        }
-
         [Fact]
         public void DeviceDetailsComeFromThePrinter()
         {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.CommonTypes.CSI;
 using IXVEVO.ConnectManager.CSI;
@@ -13,14 +12,6 @@ namespace IXVEVO.ConnectManager.Tests
         const string LaserJet21 = "model=LaserJet 21|mac=00:1B:78:00:00:21|hostname=lj21|ipv4=192.0.2.21|discovery=1";
         const string LaserJet22 = "model=LaserJet 22|mac=00:1B:78:00:00:22|hostname=lj22|ipv4=192.0.2.22|discovery=1";
         const string LaserJet31 = "model=LaserJet 31|mac=00:1B:78:00:00:31|hostname=lj31|ipv4=192.0.2.31";
-
-        string Read(int index)
-        {
-            var address = new StringBuilder(100);
-            uint sizeCopied;
-            m_sdk.GetIPAddress(index, address, 100, out sizeCopied);
-            return address.ToString();
-        }
 
         [Fact]
         public void IPPrintPathIsBuiltForADiscoveredPrinter()
@@ -81,12 +72,12 @@ namespace IXVEVO.ConnectManager.Tests
 
             Assert.Equal(SdiSdkReturnCode.Success, m_sdk.ConfigureTCPIP(0, "192.0.2.50", "255.255.0.0", "", "public", "secret"));
             m_sdk.GetIPAddressSource(0, out source);
-            Assert.Equal("192.0.2.50", Read(0));
+            Assert.Equal("192.0.2.50", Read(m_sdk.GetIPAddress, 0));
             Assert.Equal(SdiSdkAddressSource.AddressSourceStatic, source);
 
             Assert.Equal(SdiSdkReturnCode.Success, m_sdk.SetDeviceToAutoIP(0));
             m_sdk.GetIPAddressSource(0, out source);
-            Assert.Equal("169.254.1.1", Read(0));
+            Assert.Equal("169.254.1.1", Read(m_sdk.GetIPAddress, 0));
             Assert.Equal(SdiSdkAddressSource.AddressSourceAPIPA, source);
         }
 
@@ -118,7 +109,7 @@ namespace IXVEVO.ConnectManager.Tests
             Assert.Equal(SdiSdkReturnCode.InvalidIP, m_sdk.ConfigureTCPIP(0, "192.0.2", "255.255.255.0", "", "public", "secret"));
             Assert.Equal(SdiSdkReturnCode.SyntaxError, m_sdk.ConfigureTCPIP(0, "192.0.2.50", "255.0.255.0", "", "public", "secret"));
             Assert.Equal(SdiSdkReturnCode.InvalidJetdirectPassword, m_sdk.ConfigureTCPIP(0, "192.0.2.50", "255.255.255.0", "", "public", "wrong"));
-            Assert.Equal("192.0.2.11", Read(0));
+            Assert.Equal("192.0.2.11", Read(m_sdk.GetIPAddress, 0));
             Assert.Equal(SdiSdkReturnCode.SyntaxError, m_sdk.BuildBlindIPPrintPath(null, null, null, 0, null, null, null, null, null));
             Assert.Equal(SdiSdkReturnCode.NoPrintPathFound, m_sdk.BuildBlindIPPrintPath("192.0.2.200", null, null, 0, null, null, null, null, null));
         }

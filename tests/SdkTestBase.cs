@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Threading;
 using IXVEVO.CommonTools.CSI;
 using IXVEVO.CommonTypes.CSI;
@@ -26,6 +27,8 @@ namespace IXVEVO.ConnectManager.Tests
         protected readonly SdiSdkMarshaller m_sdk;
         protected readonly NetworkConnectEngine m_engine;
         protected bool m_spoolerRuns = true;
+
+        protected delegate SdiSdkReturnCode TextGetter(int index, StringBuilder text, uint size, out uint sizeCopied);
 
         protected SdkTestBase()
         {
@@ -58,6 +61,18 @@ namespace IXVEVO.ConnectManager.Tests
             Assert.True(m_sdk.IsDiscoveryDone(5000));
             m_engine.NetworkDeviceDiscoveryComplete -= handler;
             return m_engine.GetDiscoveredDevices();
+        }
+
+        /// <summary>
+        /// Reads a text through one of the SDK's getters.
+        /// </summary>
+        protected string Read(TextGetter getter, int index)
+        {
+            var text = new StringBuilder(100);
+            uint sizeCopied;
+            Assert.Equal(SdiSdkReturnCode.Success, getter(index, text, 100, out sizeCopied));
+            Assert.Equal((uint)text.Length + 1, sizeCopied);
+            return text.ToString();
         }
 
         public void Dispose()

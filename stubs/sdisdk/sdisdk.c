@@ -70,7 +70,7 @@ typedef struct
 static int log_level;
 static bool started, open_fw;
 static DeviceList network, found;
-static char ports[MAX_DEVICES][2][VALUE_SIZE];
+static char ports[MAX_DEVICES][VALUE_SIZE];
 static int num_ports;
 static Search search;
 static bool running, stopping;
@@ -591,21 +591,20 @@ static int validate_port_name(const char *name)
     if (!is_port_name(name))
         return SyntaxError;
     for (int i = 0; i < num_ports; i++)
-        if (strcasecmp(ports[i][0], name) == 0)
+        if (strcasecmp(ports[i], name) == 0)
             return DuplicatePortName;
     return Success;
 }
 
-/* Makes a printer port of that name for the printer. */
-static int make_port(const Device *d, const char *name)
+/* Makes a printer port of that name. */
+static int make_port(const char *name)
 {
     int result = validate_port_name(name);
     if (result == Success && num_ports == MAX_DEVICES)
         result = GeneralError;
     if (result == Success)
     {
-        snprintf(ports[num_ports][0], VALUE_SIZE, "%s", name);
-        recommended(d, ports[num_ports++][1]);
+        snprintf(ports[num_ports++], VALUE_SIZE, "%s", name);
     }
     return result;
 }
@@ -678,7 +677,7 @@ int SDI_recommendPortName(int index, char *buffer, unsigned size, unsigned *copi
 int SDI_buildIPPrintPath(int index, const char *portName)
 {
     Device *d = device(index);
-    RETURN(d ? make_port(d, portName) : InvalidIndex);
+    RETURN(d ? make_port(portName) : InvalidIndex);
 }
 
 int SDI_configureTCPIP(int index, const char *ipaddress, const char *subnet, const char *gateway,
@@ -747,5 +746,5 @@ int SDI_buildBlindIPPrintPath(const char *ipAddress, const char *guid, const cha
         snprintf(name, VALUE_SIZE, "%s", portName);
     else
         recommended(d, name);
-    RETURN(make_port(d, name));
+    RETURN(make_port(name));
 }
