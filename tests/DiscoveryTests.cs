@@ -80,6 +80,11 @@ namespace IXVEVO.ConnectManager.Tests
             Assert.Equal(SdiSdkReturnCode.NoDiscoveryInProgress, m_sdk.StopDiscoveringDevices());
             Assert.Equal(ReturnStatusType.FinishedOK, m_engine.StopDeviceDiscovery());
             Assert.Equal(2, m_engine.GetDiscoveredDevices().Count);
+
+            var stoppedOnCompletion = new ManualResetEventSlim();
+            m_engine.NetworkDeviceDiscoveryComplete += (sender, e) => { m_engine.StopDeviceDiscovery(); stoppedOnCompletion.Set(); };
+            Assert.Equal(ReturnStatusType.Started, m_engine.StartDeviceDiscovery("", "", DeviceDiscoveryType.AllDevices));
+            Assert.True(stoppedOnCompletion.Wait(5000));
         }
 
         [Fact]

@@ -73,6 +73,7 @@ static DeviceList network, found;
 static char ports[MAX_DEVICES][VALUE_SIZE];
 static int num_ports;
 static Search search;
+static pthread_t search_thread;
 static bool running, stopping;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
@@ -311,7 +312,6 @@ static void *run_search(void *unused)
 
 static int start_search(enum Match match, const char *what, unsigned type, const char *filter, Callback callback, void *privateData)
 {
-    pthread_t thread;
     int result = Success;
     pthread_mutex_lock(&lock);
     if (!started || running)
@@ -328,8 +328,8 @@ static int start_search(enum Match match, const char *what, unsigned type, const
         search.privateData = privateData;
         running = true;
         stopping = false;
-        pthread_create(&thread, NULL, run_search, NULL);
-        pthread_detach(thread);
+        pthread_create(&search_thread, NULL, run_search, NULL);
+        pthread_detach(search_thread);
     }
     pthread_mutex_unlock(&lock);
     return result;
@@ -340,7 +340,8 @@ static int stop_search(void)
     pthread_mutex_lock(&lock);
     bool was_running = running;
     stopping = true;
-    while (running)
+    /* A callback that stops the search runs on the search's own thread, which ends after it returns. */
+    while (running && !pthread_equal(pthread_self(), search_thread))
         pthread_cond_wait(&changed, &lock);
     pthread_mutex_unlock(&lock);
     return was_running ? Success : NoDiscoveryInProgress;
