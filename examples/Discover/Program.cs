@@ -93,8 +93,10 @@ namespace IXVEVO.ConnectManager.Examples
             ManualResetEvent completed = new ManualResetEvent(false);
             engine.StatusEvent += (sender, e) => Console.WriteLine("Discovery " + ((StatusEventData)e).CurrentStep + "%");
             engine.NetworkDeviceDiscoveryComplete += (sender, e) => completed.Set();
-            engine.StartDeviceDiscovery(models, input, type);
-            completed.WaitOne();
+            if (engine.StartDeviceDiscovery(models, input, type) == ReturnStatusType.Started)
+            {
+                completed.WaitOne();
+            }
 
             List<Installer_NetworkPrinter> printers = engine.GetDiscoveredDevices();
             Console.WriteLine(printers.Count + " printer(s) found.");
