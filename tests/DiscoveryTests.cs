@@ -91,7 +91,7 @@ namespace IXVEVO.ConnectManager.Tests
         public void ModelListKeepsMatchingPrintersOnceEachAndShowsIPv6OnlyOnes()
         {
             StartWith(LaserJet, OfficeJet, DeskJet);
-            Discover("", "", DeviceDiscoveryType.AllDevices);
+            Assert.Equal(3, Discover(null, "", DeviceDiscoveryType.AllDevices).Count);
 
             List<Installer_NetworkPrinter> printers = Discover("LaserJet|DeskJet", "", DeviceDiscoveryType.AllDevices);
 

@@ -298,7 +298,7 @@ namespace IXVEVO.ConnectManager.CSI
             m_logger.LogInfo("  searchString = " + searchString, LogCat.Eng);
             m_logger.LogInfo("  inputString = " + inputString, LogCat.Eng);
             m_logger.LogInfo("  discoveryType = " + discoveryType, LogCat.Eng);
-            m_modelList = searchString;
+            m_modelList = searchString ?? string.Empty;
             m_percentComplete = 0;
 
             SdiSdkReturnCode result;
