@@ -114,6 +114,7 @@ namespace IXVEVO.ConnectManager.Tests
             Assert.Equal(ReturnStatusType.FinishedOK, m_engine.GetIPv6Addresses(printers[0]));
             Assert.Equal("", printers[0].IPv6Addresses);
             Assert.Equal(0u, printers[0].numIPv6Addresses);
+            Assert.Equal(ReturnStatusType.FinishedFail, m_engine.GetIPv6Addresses(new Installer_NetworkPrinter { Index = 7 }));
 
             Assert.Equal("example.com", m_engine.RetrieveDomainNameFromDiscoveredDevice(printers[0]).DomainName);
             Assert.Equal("", m_engine.RetrieveDomainNameFromDiscoveredDevice(printers[1]).DomainName);

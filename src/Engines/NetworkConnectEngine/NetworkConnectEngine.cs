@@ -652,6 +652,11 @@ namespace IXVEVO.ConnectManager.CSI
             try
             {
                 SdiSdkReturnCode result = m_sdiSdk.GetIPv6Addresses(networkDevice.Index, sb, bufSize, out numberOfBytesCopied, out sizeCopied);
+                if (result != SdiSdkReturnCode.Success && result != SdiSdkReturnCode.NoV6Addresses)
+                {
+                    m_logger.LogError("SDI_getIPv6Addresses failed, return code = " + result.ToString(), LogCat.Eng);
+                    return ReturnStatusType.FinishedFail;
+                }
             }
             catch (Exception ex)
             {
