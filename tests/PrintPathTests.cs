@@ -11,12 +11,13 @@ namespace IXVEVO.ConnectManager.Tests
     {
         const string LaserJet21 = "model=LaserJet 21|mac=00:1B:78:00:00:21|hostname=lj21|ipv4=192.0.2.21|discovery=1";
         const string LaserJet22 = "model=LaserJet 22|mac=00:1B:78:00:00:22|hostname=lj22|ipv4=192.0.2.22|discovery=1";
+        const string LaserJet23 = "model=LaserJet 23|mac=00:1B:78:00:00:23|hostname=lj23|ipv6=2001:db8::23|discovery=2";
         const string LaserJet31 = "model=LaserJet 31|mac=00:1B:78:00:00:31|hostname=lj31|ipv4=192.0.2.31";
 
         [Fact]
         public void IPPrintPathIsBuiltForADiscoveredPrinter()
         {
-            StartWith(LaserJet21, DeskJet);
+            StartWith(LaserJet21, DeskJet, LaserJet23);
             List<Installer_NetworkPrinter> printers = Discover("", "", DeviceDiscoveryType.AllDevices);
 
             Assert.Equal(ReturnStatusType.FinishedOK, m_engine.BuildIPPrintPath(printers[0]));
@@ -25,6 +26,8 @@ namespace IXVEVO.ConnectManager.Tests
             Assert.Equal(ReturnStatusType.FinishedOK, m_engine.BuildIPPrintPath(printers[1]));
             Assert.Equal("2001:db8::13", m_engine.CurrentPrinterPort.PortName);
             Assert.Equal("dj2700", m_engine.CurrentPrinterPort.HostNameOrIPAddress);
+            Assert.Equal(ReturnStatusType.FinishedOK, m_engine.BuildIPPrintPath(new Installer_NetworkPrinter { Index = 2 }));
+            Assert.Equal("lj23", m_engine.CurrentPrinterPort.HostNameOrIPAddress);
         }
 
         [Fact]

@@ -925,7 +925,7 @@ namespace IXVEVO.ConnectManager.CSI
                         m_logger.LogError("Error on SDI_getIPAddress(): " + ex.Message, LogCat.Eng);
                         return ReturnStatusType.FinishedFail;
                     }
-                    networkDevice.IPv4Address = sbIP.ToString();
+                    networkDevice.IPv4Address = sbIP.ToString() == "0.0.0.0" ? "IPv6" : sbIP.ToString();
                 }
 
                 if (networkDevice.IPv4Address.ToString() == string.Empty || networkDevice.IPv4Address.ToString() == "IPv6")
