@@ -608,16 +608,16 @@ namespace IXVEVO.ConnectManager.CSI
                     }
 
                     //get the IPv6 address
-                    uint numberOfBytesCopied = 0;
+                    uint numAddresses = 0;
                     try
                     {
-                        result = m_sdiSdk.GetIPv6Addresses(i, sb, bufSize, out numberOfBytesCopied, out sizeCopied);
-                        if (numberOfBytesCopied > 0)
+                        result = m_sdiSdk.GetIPv6Addresses(i, sb, bufSize, out numAddresses, out sizeCopied);
+                        if (numAddresses > 0)
                         {
                             if (sb.IsNotNull())
                             {
                                 printer.IPv6Addresses = sb.ToString();
-                                printer.numIPv6Addresses = numberOfBytesCopied;
+                                printer.numIPv6Addresses = numAddresses;
                             }
                             if (!IsIPv4Available)
                             {
@@ -648,10 +648,10 @@ namespace IXVEVO.ConnectManager.CSI
             uint bufSize = 1000;
             StringBuilder sb = new StringBuilder((int)(bufSize));
             uint sizeCopied;
-            uint numberOfBytesCopied;
+            uint numAddresses;
             try
             {
-                SdiSdkReturnCode result = m_sdiSdk.GetIPv6Addresses(networkDevice.Index, sb, bufSize, out numberOfBytesCopied, out sizeCopied);
+                SdiSdkReturnCode result = m_sdiSdk.GetIPv6Addresses(networkDevice.Index, sb, bufSize, out numAddresses, out sizeCopied);
                 if (result != SdiSdkReturnCode.Success && result != SdiSdkReturnCode.NoV6Addresses)
                 {
                     m_logger.LogError("SDI_getIPv6Addresses failed, return code = " + result.ToString(), LogCat.Eng);
@@ -666,7 +666,7 @@ namespace IXVEVO.ConnectManager.CSI
             }
 
             networkDevice.IPv6Addresses = sb.ToString();
-            networkDevice.numIPv6Addresses = numberOfBytesCopied;
+            networkDevice.numIPv6Addresses = numAddresses;
 
             return ReturnStatusType.FinishedOK;
         }
