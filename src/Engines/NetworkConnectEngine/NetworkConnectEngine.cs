@@ -309,21 +309,21 @@ namespace IXVEVO.ConnectManager.CSI
                 {
                     case DeviceDiscoveryType.SingleIP:
                     case DeviceDiscoveryType.MulticastIP:
-                        result = m_sdiSdk.DiscoverIP(inputString, null, m_callbackStatus, (IntPtr)0);
+                        result = m_sdiSdk.DiscoverIP(inputString, null, m_callbackStatus, IntPtr.Zero);
                         break;
 
                     case DeviceDiscoveryType.HostName:
-                        result = m_sdiSdk.DiscoverHostName(inputString, null, m_callbackStatus, (IntPtr)0);
+                        result = m_sdiSdk.DiscoverHostName(inputString, null, m_callbackStatus, IntPtr.Zero);
                         break;
 
                     case DeviceDiscoveryType.HardwareAddress:
-                        result = m_sdiSdk.DiscoverMAC(inputString, null, m_callbackStatus, (IntPtr)0);
+                        result = m_sdiSdk.DiscoverMAC(inputString, null, m_callbackStatus, IntPtr.Zero);
                         break;
                     case DeviceDiscoveryType.AllDevices:
                         result = m_sdiSdk.StartDiscoveringDevices(
                             null,
                             m_callbackStatus,
-                            (IntPtr)0,
+                            IntPtr.Zero,
                             (uint)SdiSdkConstants.NumberDiscoveryAttempts,
                             (uint)SdiSdkConstants.DiscoveryTypeAll,
                             (int)SdiSdkConstants.DefaultSLPHops,
