@@ -928,7 +928,7 @@ namespace IXVEVO.ConnectManager.CSI
                     networkDevice.IPv4Address = sbIP.ToString() == "0.0.0.0" ? "IPv6" : sbIP.ToString();
                 }
 
-                if (networkDevice.IPv4Address.ToString() == string.Empty || networkDevice.IPv4Address.ToString() == "IPv6")
+                if (networkDevice.IPv4Address == string.Empty || networkDevice.IPv4Address == "IPv6")
                 {
                     if (networkDevice.HostName == null)
                     {
